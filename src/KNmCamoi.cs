@@ -266,13 +266,13 @@ namespace KNmCamoiBD
         }
 
         /// <summary>
-        /// Builds a new channel on every call; the previous channel in com is replaced without
-        /// being closed.
+        /// Builds a new channel on every call; the previous channel in com is aborted first.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
         }
 
@@ -312,17 +312,17 @@ namespace KNmCamoiBD
             }
             catch (CommunicationException ex)
             {
-                // Communication and timeout failures return 0 with the error text instead of
-                // throwing, and InicializaServer does not treat 0 as failure.
+                // Communication and timeout failures return 1 with the error text instead of
+                // throwing, so InicializaServer treats them as a failed login.
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException te)
             {
                 p_data_out = 0;
                 p_txtError = te.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {

@@ -24,6 +24,8 @@ namespace KNmCamoiBD.Tests
             Assert.Equal(new object[] { "ana" }, dataOut);
             Assert.Equal(1, camoi.ProgramLogin(new object[] { "", "secret" }, out dataOut, out error));
             Assert.Equal("User is empty", error);
+            Restart();
+            Assert.Equal(1, camoi.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
         }
 
         [Fact]
