@@ -14,7 +14,7 @@ namespace KNmCamoiBD
         /// <summary>
         /// Must be called before any other member, because it creates the service channel.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         DateTime   BuscarFechaServidor();

@@ -31,8 +31,8 @@ namespace KNmCamoiBD
         /// <summary>
         /// Kept so the channel can be rebuilt with the same arguments after a failure.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         /// <summary>
         /// Text appended to timeout and communication errors that are not retried, so the caller
@@ -268,12 +268,12 @@ namespace KNmCamoiBD
         /// <summary>
         /// Builds a new channel on every call; the previous channel in com is aborted first.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null) ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IAppServerService>(host, port).Channel;
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace KNmCamoiBD
         /// </summary>
         void InicializaServer()
         {
-             Set_Appserver(g_valueA, g_valueB);
+             Set_Appserver(g_host, g_port);
              // A login result of 1 counts as failure and carries the server's error text to COM.
              if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1) throw new COMException(g_Txterror);
         }
