@@ -38,7 +38,7 @@ namespace KNmCamoiBD
         /// Text appended to timeout and communication errors that are not retried, so the caller
         /// sees a session-expired message.
         /// </summary>
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string SessionExpiredMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// <summary>
         /// Null results become DBNull so the COM caller receives a variant it can test, not an
@@ -156,7 +156,7 @@ namespace KNmCamoiBD
             catch (TimeoutException tex)
             {
                 // Here a timeout is reported rather than retried, unlike a communication failure.
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -181,7 +181,7 @@ namespace KNmCamoiBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -206,7 +206,7 @@ namespace KNmCamoiBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -231,7 +231,7 @@ namespace KNmCamoiBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -257,7 +257,7 @@ namespace KNmCamoiBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -357,11 +357,11 @@ namespace KNmCamoiBD
             catch (CommunicationException ex)
             {
                 // Not retried: a lost connection reports the session-expired message.
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -381,11 +381,11 @@ namespace KNmCamoiBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -405,11 +405,11 @@ namespace KNmCamoiBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -432,11 +432,11 @@ namespace KNmCamoiBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -458,11 +458,11 @@ namespace KNmCamoiBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -483,11 +483,11 @@ namespace KNmCamoiBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
