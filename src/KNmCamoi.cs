@@ -57,7 +57,7 @@ namespace KNmCamoiBD
                 // Service faults are not retried; only their message crosses into COM.
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 // The session contract requires a fresh channel and a fresh login before the same
                 // call is repeated once.
@@ -66,7 +66,7 @@ namespace KNmCamoiBD
                 if (results == null) { return DBNull.Value; }
                 return results;
             }
-            catch (TimeoutException tex)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object results = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -106,14 +106,14 @@ namespace KNmCamoiBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object results = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arregloParams, ref OwnerData);
                 Params = "";
                 return results;
             }
-            catch (TimeoutException te)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object results = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arregloParams, ref OwnerData);
@@ -148,7 +148,7 @@ namespace KNmCamoiBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, arreglo);
@@ -174,7 +174,7 @@ namespace KNmCamoiBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -199,7 +199,7 @@ namespace KNmCamoiBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -224,7 +224,7 @@ namespace KNmCamoiBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); ;
@@ -509,7 +509,7 @@ namespace KNmCamoiBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 // Retried once after reconnecting; pDataIN is cast again because the locals of the
                 // try block are out of scope here.
@@ -520,7 +520,7 @@ namespace KNmCamoiBD
                 pDataOUT = dataout;
                 return retorno;
             }
-            catch (TimeoutException tex)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object[] datain = (object[])pDataIN;
