@@ -88,7 +88,7 @@ namespace KNmCamoiBD
             object[] arregloParams; 
             // A single non-array value is wrapped as a one-element array, so a scalar parameter P
             // becomes { P }.
-            if (Params is object[]  && !(Params is DBNull) ) {
+            if (Params is object[]) {
                arregloParams = (object[])Params;
             }else {
                arregloParams = new Object[1]; 
@@ -218,7 +218,7 @@ namespace KNmCamoiBD
         {
             try
             {
-                return com.AS_RowRequest(ProviderName,Row, RequestType, ref OwnerData); ;
+                return com.AS_RowRequest(ProviderName,Row, RequestType, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -227,7 +227,7 @@ namespace KNmCamoiBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); ;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException tex)
             {
@@ -449,8 +449,7 @@ namespace KNmCamoiBD
             try
             {
                 object[] datain = (object[])pDataIN;
-                int retorno = com.GenerarRMT(datain);
-                return retorno;
+                return com.GenerarRMT(datain);
             }
             catch (System.ServiceModel.FaultException e)
             {
