@@ -4,7 +4,7 @@ using Xunit;
 
 namespace KNmCamoiBD.Tests
 {
-    public class RuleTests : StandInTests
+    public class FailureAndArgumentTests : StandInTests
     {
         private const string SessionExpired = "El tiempo de inactividad ha sido superado";
 

@@ -5,11 +5,11 @@ using Xunit;
 
 namespace KNmCamoiBD.Tests
 {
-    public class JobTests : StandInTests
+    public class CallTests : StandInTests
     {
         private readonly StringWriter serverOutput = new StringWriter();
 
-        public JobTests()
+        public CallTests()
         {
             Console.SetOut(serverOutput);
         }
